@@ -124,6 +124,7 @@ public class Scene
         c.lockIcons = new GameObject[10];
         for (int i = 0; i < 10; i++)
         {
+            // Triggers this small begin on the landing frame, not a frame early on the way up.
             Character character = Add<Character>("character " + i, c.charSelectAnim.transform, 1.5f * i, 0);
             character.gameObject.tag = "Character";
             character.gameObject.AddComponent<Animator>();

@@ -26,6 +26,7 @@ namespace Heyzap
         public static void Show()
         {
             available = false;
+            Console.WriteLine("[Heyzap] video shown");
             foreach (string state in new[] { "show", "audio_starting", "audio_finished" })
             {
                 listener?.Invoke(state, "");
@@ -48,6 +49,7 @@ namespace Heyzap
         public static void Show()
         {
             available = false;
+            Console.WriteLine($"[Heyzap] rewarded video shown, {(viewCutShort ? "cut short" : "watched to the end")}");
             foreach (string state in new[] { "show", "audio_starting", "audio_finished", viewCutShort ? "incentivized_result_incomplete" : "incentivized_result_complete" })
             {
                 listener?.Invoke(state, "");
