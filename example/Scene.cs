@@ -214,14 +214,13 @@ public class Scene
         {
             return null;
         }
-        if (words[0] == "tap" && (words.Length == 1 || words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
+        float x = Screen.width / 2, y = Screen.height / 2;
+        if (words[0] == "tap" && (words.Length == 1 || words.Length == 3 && Number(words[1], out x) && Number(words[2], out y)))
         {
-            float x = words.Length == 3 ? float.Parse(words[1], CultureInfo.InvariantCulture) : Screen.width / 2;
-            float y = words.Length == 3 ? float.Parse(words[2], CultureInfo.InvariantCulture) : Screen.height / 2;
             Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(x, y) } };
             PlayerLoop.Frame(FrameTime);
         }
-        else if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        else if (words[0] == "wait" && words.Length == 2 && Number(words[1], out float seconds))
         {
             for (int i = 0; i < Math.Round(seconds / FrameTime); i++)
             {
@@ -239,6 +238,8 @@ public class Scene
         }
         return Report();
     }
+
+    static bool Number(string word, out float value) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
     /// <summary>A button: the public method of the scene's component of that type, as `Type.Method`.</summary>
     static Action Button(string name)
