@@ -14,46 +14,49 @@ namespace Heyzap
             Console.WriteLine($"[Heyzap] test suite: video {(HZVideoAd.IsAvailable() ? "available" : "not available")}, incentivized {(HZIncentivizedAd.IsAvailable() ? "available" : "not available")}");
     }
 
-    public static class HZVideoAd
+    /// <summary>One kind of ad: available once fetched, used up by a show that plays its events to the listener.</summary>
+    class AdUnit
     {
-        static bool available;
-        static Action<string, string> listener;
+        bool available;
+        Action<string, string> listener;
 
-        public static void SetDisplayListener(Action<string, string> displayListener) => listener = displayListener;
-        public static void Fetch() => available = true;
-        public static bool IsAvailable() => available;
+        public void SetDisplayListener(Action<string, string> displayListener) => listener = displayListener;
+        public void Fetch() => available = true;
+        public bool IsAvailable() => available;
 
-        public static void Show()
+        public void Show(string shown, params string[] states)
         {
             available = false;
-            Console.WriteLine("[Heyzap] video shown");
-            foreach (string state in new[] { "show", "audio_starting", "audio_finished" })
+            Console.WriteLine("[Heyzap] " + shown);
+            foreach (string state in states)
             {
                 listener?.Invoke(state, "");
             }
         }
     }
 
+    public static class HZVideoAd
+    {
+        static readonly AdUnit ad = new AdUnit();
+
+        public static void SetDisplayListener(Action<string, string> displayListener) => ad.SetDisplayListener(displayListener);
+        public static void Fetch() => ad.Fetch();
+        public static bool IsAvailable() => ad.IsAvailable();
+        public static void Show() => ad.Show("video shown", "show", "audio_starting", "audio_finished");
+    }
+
     public static class HZIncentivizedAd
     {
-        static bool available;
-        static Action<string, string> listener;
+        static readonly AdUnit ad = new AdUnit();
 
         /// <summary>Set by a test to have the next views cut short.</summary>
         public static bool viewCutShort;
 
-        public static void SetDisplayListener(Action<string, string> displayListener) => listener = displayListener;
-        public static void Fetch() => available = true;
-        public static bool IsAvailable() => available;
+        public static void SetDisplayListener(Action<string, string> displayListener) => ad.SetDisplayListener(displayListener);
+        public static void Fetch() => ad.Fetch();
+        public static bool IsAvailable() => ad.IsAvailable();
 
-        public static void Show()
-        {
-            available = false;
-            Console.WriteLine($"[Heyzap] rewarded video shown, {(viewCutShort ? "cut short" : "watched to the end")}");
-            foreach (string state in new[] { "show", "audio_starting", "audio_finished", viewCutShort ? "incentivized_result_incomplete" : "incentivized_result_complete" })
-            {
-                listener?.Invoke(state, "");
-            }
-        }
+        public static void Show() => ad.Show($"rewarded video shown, {(viewCutShort ? "cut short" : "watched to the end")}",
+            "show", "audio_starting", "audio_finished", viewCutShort ? "incentivized_result_incomplete" : "incentivized_result_complete");
     }
 }
