@@ -34,7 +34,19 @@ public class GameCenterManager : MonoBehaviour {
 
     public void ShowLeaderboard()
     {
-        AuthenticateUser();
+        if (!Social.localUser.authenticated)
+        {
+            // Sign-in answers later: the board is shown once it has succeeded.
+            Social.localUser.Authenticate((bool success) =>
+            {
+                ProcessAuthentication(success);
+                if (success)
+                {
+                    ShowLeaderboard();
+                }
+            });
+            return;
+        }
         // GetInt returns 0 when no high score is saved.
         Social.ReportScore(PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
         PlayGamesPlatform.Instance.LoadScores(leaderboardID, null);

@@ -1,5 +1,5 @@
 // Stand-in for the Play Games plug-in (GooglePlayGames): sign-in and leaderboard services are not
-// rebuilt. Sign-in always succeeds for a local player; each board keeps its best score.
+// rebuilt. Sign-in succeeds for a local player on the next frame; each board keeps its best score.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,12 +15,16 @@ namespace GooglePlayGames
         public static void Activate() => Social.Active = Instance;
 
         public ILocalUser localUser => this;
-        public bool authenticated { get; private set; }
+        // Public so that a test's own call can start a launch signed out.
+        public bool authenticated { get; set; }
 
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
-            callback?.Invoke(true);
+            PlayerLoop.nextFrame += () =>
+            {
+                authenticated = true;
+                callback?.Invoke(true);
+            };
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)
@@ -33,6 +37,6 @@ namespace GooglePlayGames
 
         public void LoadScores(string board, Action<long> callback) => callback?.Invoke(best.GetValueOrDefault(board));
 
-        public void ShowLeaderboardUI(string board) => Console.WriteLine($"[Play Games] leaderboard {board}: best {best.GetValueOrDefault(board)}");
+        public void ShowLeaderboardUI(string board) => Console.WriteLine(authenticated ? $"[Play Games] leaderboard {board}: best {best.GetValueOrDefault(board)}" : "[Play Games] not signed in: no leaderboard");
     }
 }

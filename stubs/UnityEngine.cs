@@ -273,7 +273,7 @@ namespace UnityEngine
     /// What Unity does around the scripts: loading the scene calls Awake on every behaviour, then
     /// Start, in the order they were added; a frame calls Update on the behaviours of active objects,
     /// sends OnTriggerEnter to both sides of each pair of colliders that began to overlap, then
-    /// clears the touches.
+    /// clears the touches and runs what a service left for the next frame.
     /// </summary>
     public static class PlayerLoop
     {
@@ -281,12 +281,14 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         static HashSet<(Collider, Collider)> overlapping = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        public static Action nextFrame;
 
         public static void Reset()
         {
             objects.Clear();
             components.Clear();
             overlapping.Clear();
+            nextFrame = null;
             Camera.main = null;
             Input.touches = new Touch[0];
         }
@@ -322,6 +324,9 @@ namespace UnityEngine
             }
             overlapping = now;
             Input.touches = new Touch[0];
+            Action due = nextFrame;
+            nextFrame = null;
+            due?.Invoke();
         }
 
         static void SendTrigger(Collider self, Collider other)

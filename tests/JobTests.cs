@@ -22,6 +22,7 @@ public class JobTests
         SceneManager.session = SceneManager.sessionSinceLastAds = 0;
         SceneManager.timeSinceLastAds = 0;
         HZIncentivizedAd.viewCutShort = false;
+        GooglePlayGames.PlayGamesPlatform.Instance.authenticated = false;
         Console.SetOut(printed);
     }
 
