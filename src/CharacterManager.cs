@@ -262,7 +262,6 @@ public class CharacterManager : MonoBehaviour
 
         characterState = "Idle";
 
-        Vector3 initPos = CharacterManager.initPos;
         character.transform.position = initPos;
         straightPos = initPos;
 
